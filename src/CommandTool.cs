@@ -603,18 +603,27 @@ namespace RAWanizer
             this._asyncRunning = true;
             this._asyncProc.Start();
             // The priority class can only be set on a running process, so this must follow Start.
-            this._asyncProc.PriorityClass = ProcessPriorityClass.BelowNormal;
-
-            if (pInfo.RedirectStandardError)
+            // A process that has already ended, and been closed by _asyncProc_Exited, makes these
+            // calls throw; it has then been reported as finished.
+            try
             {
-                // Asynchronous line reading can only begin after Start, and only on a redirected
-                // stream.
-                this._asyncProc.BeginErrorReadLine();
+                this._asyncProc.PriorityClass = ProcessPriorityClass.BelowNormal;
+
+                if (pInfo.RedirectStandardError)
+                {
+                    // Asynchronous line reading can only begin after Start, and only on a redirected
+                    // stream.
+                    this._asyncProc.BeginErrorReadLine();
+                }
+
+                if (pInfo.RedirectStandardOutput)
+                {
+                    this._asyncProc.BeginOutputReadLine();
+                }
             }
-
-            if (pInfo.RedirectStandardOutput)
+            catch
             {
-                this._asyncProc.BeginOutputReadLine();
+                //Any exception you ignore
             }
         }
 

@@ -191,10 +191,10 @@ namespace RAWanizer
 
             SplitFiles = new List<FileInfo>();
 
-            // ".r*" also matches the main file itself, for example A001.RAW, so the name check
-            // below drops it. Other parts such as A001.R00 and A001.R01 are kept in directory
-            // order.
-            foreach (FileInfo f in fi.Directory.GetFiles(Path.GetFileNameWithoutExtension(fi.Name) + ".r*"))
+            // An extension starting with ".r" in any case also matches the main file itself, for
+            // example A001.RAW, so the name check below drops it. Other parts such as A001.R00
+            // and A001.R01 are kept in name order.
+            foreach (FileInfo f in fi.Directory.GetFiles(Path.GetFileNameWithoutExtension(fi.Name) + ".*").Where(f => f.Extension.StartsWith(".r", StringComparison.OrdinalIgnoreCase)).OrderBy(f => f.Name))
             {
                 if (f.Name != fi.Name)
                 {
@@ -379,9 +379,10 @@ namespace RAWanizer
                     {
                         // update split files
                         ProcessFile = new FileInfo(outRaw);
-                        // Later steps work on the merged file, so ProcessFile and FullName now
-                        // point at it.
+                        // Later steps work on the merged file, so ProcessFile, FullName and the
+                        // file prefix now follow it.
                         FullName = ProcessFile.FullName;
+                        SetTargetFolder();
                     }
                     // Clearing the list keeps later steps, such as thumbnail metadata, from
                     // reading parts that were deleted or already merged.
@@ -843,13 +844,13 @@ namespace RAWanizer
                             parameters = "-threads 8 -r:v {InputVideoFps} -i \"{InputVideoName}\" -i \"{InputAudioName}\" -c:a aac -strict experimental -b:a 128k -c:v libx264 -b:v 5000k -r {InputVideoFps} {Parameters} \"{OutputVideoName}.mp4\"";
                             break;
                         case "dnxhdmov":
-                            parameters = "-threads 8 -r {InputVideoFps} -i \"{InputVideoName}\" -i \"{InputAudioName}\" -vcodec dnxhd -b 185M {ScaleTo1920x1080} -r {InputVideoFps} {Parameters} \"{OutputVideoName}.mov\"";
+                            parameters = "-threads 8 -r {InputVideoFps} -i \"{InputVideoName}\" -i \"{InputAudioName}\" -vcodec dnxhd -pix_fmt yuv422p -b 185M {ScaleTo1920x1080} -r {InputVideoFps} {Parameters} \"{OutputVideoName}.mov\"";
                             break;
                         case "xdcammxf":
                             // The XDCAM and ProRes presets always run through FFmbc, whatever
                             // UseFFmbc says.
                             useFFmbc = true;
-                            parameters = "-threads 8 -r {InputVideoFps} -i \"{InputVideoName}\" -i \"{InputAudioName}\" -acodec pcm_s16le -target xdcamhd422 -s 1920x1080-r {InputVideoFps} {Parameters} \"{OutputVideoName}.mxf\"";
+                            parameters = "-threads 8 -r {InputVideoFps} -i \"{InputVideoName}\" -i \"{InputAudioName}\" -acodec pcm_s16le -target xdcamhd422 -s 1920x1080 -r {InputVideoFps} {Parameters} \"{OutputVideoName}.mxf\"";
                             break;
                         case "proresmov":
                             useFFmbc = true;
@@ -1004,7 +1005,7 @@ namespace RAWanizer
                 DirectoryInfo di = new DirectoryInfo(GetDngFolder());
                 if (di != null && di.Exists)
                 {
-                    FileInfo[] fiD = di.GetFiles(GetBaseFileName() + "*.dng");
+                    FileInfo[] fiD = di.GetFiles(GetBaseFileName() + "*.dng").OrderBy(f => f.Name).ToArray();
                     int fileCount = fiD.Count();
                     string dngFileName = String.Empty;
                     if (fileCount == 1)
@@ -1336,7 +1337,7 @@ namespace RAWanizer
             {
                 // This is the fallback used when no WAV is found. Callers that test File.Exists on
                 // the result see this bundled file.
-                filenameWav = Application.StartupPath + "\\Tools\\dummy1s.wav";
+                filenameWav = Application.StartupPath + Path.DirectorySeparatorChar + "Tools" + Path.DirectorySeparatorChar + "dummy1s.wav";
             }
             return filenameWav;
         }
