@@ -38,7 +38,7 @@ static class Program
         {
             Console.WriteLine("{0} {1}/{2} finished={3} success={4} {5}", e.ProcessType, e.Current, e.Total, e.IsFinished, e.Success, (e.Log ?? "").Trim().Replace(Environment.NewLine, " | "));
             failed |= !e.Success;
-            if (e.IsFinished)
+            if (e.IsFinished || !e.Success)
             {
                 finished.Set();
             }

@@ -757,7 +757,7 @@ namespace RAWanizer
                 string[] progpts = e.Data.Split(separatingStrings, StringSplitOptions.RemoveEmptyEntries);
 
                 long iProg = 0;
-                string curframe = progpts[2].Trim();
+                string curframe = progpts[1].Trim();
                 long.TryParse(curframe, out iProg);
                 pea.Current = iProg;
                 pea.Total = this._result.Total;
