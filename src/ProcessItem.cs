@@ -501,7 +501,8 @@ namespace RAWanizer
                 {
                     File.Move(ProcessFile.FullName, ProcessConfig.GlobalSettings.CustomRawTarget + Path.DirectorySeparatorChar + ProcessFile.Name);
                     string filenameWav = GetWavFileName();
-                    if (File.Exists(filenameWav))
+                    // Only the clip's own WAV moves, not the bundled fallback.
+                    if (File.Exists(filenameWav) && Path.GetDirectoryName(filenameWav) == ProcessFile.DirectoryName)
                     {
                         string filenameWavCopy = GetDngFolder() + Path.DirectorySeparatorChar + Path.GetFileName(filenameWav);
                         File.Copy(filenameWav, filenameWavCopy, true);
@@ -563,7 +564,8 @@ namespace RAWanizer
                 {
                     File.Move(ProcessFile.FullName, ProcessConfig.GlobalSettings.CustomRawTarget + Path.DirectorySeparatorChar + ProcessFile.Name);
                     string filenameWav = GetWavFileName();
-                    if (File.Exists(filenameWav))
+                    // Only the clip's own WAV moves, not the bundled fallback.
+                    if (File.Exists(filenameWav) && Path.GetDirectoryName(filenameWav) == ProcessFile.DirectoryName)
                     {
                          string filenameWavCopy = GetDngFolder() + Path.DirectorySeparatorChar + Path.GetFileName(filenameWav);
                          File.Copy(filenameWav, filenameWavCopy, true);
@@ -1024,10 +1026,10 @@ namespace RAWanizer
                     {
                         dngFileName = GetThumbFolder(true) + Path.DirectorySeparatorChar + fiD[0].Name;
                         File.Copy(fiD[0].FullName, dngFileName, true);
-                        // Math.Round rounds halves to even. 5 files give m = 2, so index 1 is
-                        // used. 7 files give m = 4, so index 3 is used. 4 files give m = 2, so
-                        // index 1 is used.
-                        int m = (int)Math.Round(fileCount / 2.0, 0);
+                        // Halves round up, so the middle file is taken. 5 files give m = 3, so
+                        // index 2 is used. 7 files give m = 4, so index 3 is used. 4 files give
+                        // m = 2, so index 1 is used.
+                        int m = (int)Math.Round(fileCount / 2.0, 0, MidpointRounding.AwayFromZero);
                         dngFileName = GetThumbFolder(true) + Path.DirectorySeparatorChar + fiD[m - 1].Name;
                         File.Copy(fiD[m - 1].FullName, dngFileName, true);
                         dngFileName = GetThumbFolder(true) + Path.DirectorySeparatorChar + fiD[fileCount - 1].Name;

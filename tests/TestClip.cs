@@ -12,7 +12,7 @@ using Xunit;
 
 /// <summary>
 /// Makes RAW clips (../shared/FORMATS.md) whose frames show a bright left half and a dark right
-/// half, darker the higher the frame number, and runs the steps of a process item.
+/// half, brighter the higher the frame number, and runs the steps of a process item.
 /// </summary>
 static class TestClip
 {
@@ -101,7 +101,7 @@ static class TestClip
             {
                 reports.Add(e);
             }
-            if (e.IsFinished)
+            if (e.IsFinished || !e.Success)
             {
                 finished.Set();
             }
