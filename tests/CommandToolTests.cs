@@ -61,7 +61,7 @@ public class CommandToolTests
     }
 
     [Fact]
-    public void RunCommandStreamReturnsStdoutAndNullWhenCanceled()
+    public async Task RunCommandStreamReturnsStdoutAndNullWhenCanceled()
     {
         string dng = Path.ChangeExtension(Clip(true), null) + "-000001.dng";
         TestClip.AssertPicture(TestClip.Develop(dng));
@@ -71,7 +71,7 @@ public class CommandToolTests
         Task<MemoryStream> run = Task.Run(() => sleep.RunCommandStream("30", 1000));
         Thread.Sleep(500);
         sleep.CancelTask();
-        Assert.Null(run.Result);
+        Assert.Null(await run);
         Assert.True(watch.Elapsed.TotalSeconds < 20);
     }
 
