@@ -259,8 +259,9 @@ namespace RAWanizer
         {
             if (!IsFolder)
             {
-                // The metadata is read once and then cached in MetaData for later calls.
-                if (MetaData == null)
+                // The metadata is read once, only for the camera frame rate, and then cached in
+                // MetaData for later calls.
+                if (MetaData == null && Settings.Default.UseCameraFps)
                 {
                     MetaData = RawUtility.ReadRawMetaData(ProcessFile);
                 }

@@ -92,6 +92,9 @@ public class ProcessItemTests
         ProcessItem item = Extracted(new GlobalSettings { CustomRawTarget = rawTarget });
         string wav = Path.ChangeExtension(item.FullName, ".wav");
         Assert.Equal(new[] { "A001.RAW" }, Names(rawTarget, "*"));
+        // Later steps do without the moved clip.
+        TestClip.Run(item, () => item.ConvertDngToTiff());
+        Assert.True(TestClip.Run(item, () => item.MakeVideoFromTiff(ProcessItem.ProcessTypeEnum.MakeProxyFromTiff)).Last().Success);
 
         File.Delete(Path.Combine(item.GetDngFolder(), "A001-000004.dng"));
         item.ProcessConfig.GlobalSettings.KeepDng = true;
