@@ -104,7 +104,7 @@ public class CommandToolTests
     }
 
     [Fact]
-    public void RunCommandAsyncFailsOnAnErrorAMissingOutputOrACancel()
+    public void RunCommandAsyncFailsOnAnErrorOrAMissingOutput()
     {
         string clip = Clip();
         List<CommandProgressEventArgs> progress = new List<CommandProgressEventArgs>();

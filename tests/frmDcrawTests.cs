@@ -88,7 +88,7 @@ public class frmDcrawTests
             Slide(form, "tbBlack", 0);
             Slide(form, "tbSaturation", 5000);
             Slide(form, "tbWBRed", 2000);
-            Assert.Equal(" -b 2.0 -o 0 -H 3 -n 50 -q 2 -g 2.4 1.0 -C 1.010 1.000 -S 5000 -r 2.000 1.000 1.000 1.000 ".Replace("-o 0", "-o 2"), Arguments(form));
+            Assert.Equal(" -b 2.0 -o 2 -H 3 -n 50 -q 2 -g 2.4 1.0 -C 1.010 1.000 -S 5000 -r 2.000 1.000 1.000 1.000 ", Arguments(form));
 
             Slide(form, "tbSaturation", 0);
             Slide(form, "tbBlack", 100);
