@@ -416,7 +416,7 @@ namespace RAWanizer
             }
             SetRedirects(pInfo);
 
-            string resultLog = null;
+            string resultLog = string.Empty;
 
             try
             {
@@ -429,7 +429,8 @@ namespace RAWanizer
                     // stall on a full pipe buffer.
                     resultLog = proc.StandardError.ReadToEnd();
                 }
-                else
+                // A General tool redirects nothing, so there is no log to read; it is still waited for.
+                else if (pInfo.RedirectStandardOutput)
                 {
                     resultLog = proc.StandardOutput.ReadToEnd();
                 }
@@ -716,6 +717,7 @@ namespace RAWanizer
             // Success needs exit code 0 and, when an output file was named, that the file exists.
             // Exit code 0 with the file missing is a failure.
             this._result.Success = (procResult.Equals(0)) ? isSuccess : false;
+            this._asyncRunning = false;
 
             CommandFinishedEventArgs ceargs = new CommandFinishedEventArgs();
             ceargs.CommandInfo = _result;

@@ -48,6 +48,10 @@ public class CommandToolTests
         string dcrawLog = new CommandTool(CommandTool.CommandToolTypeEnum.Dcraw).RunCommand("-v -T -O \"" + tiff + "\" \"" + Path.Combine(folder, "A001-000000.dng") + "\"");
         Assert.Contains("Loading", dcrawLog);
         TestClip.AssertPicture(new System.Drawing.Bitmap(tiff));
+
+        // A General tool redirects nothing and is still waited for.
+        Assert.Equal("", new CommandTool("/bin/sh").RunCommand("-c \"sleep 1; touch done\"", folder));
+        Assert.True(File.Exists(Path.Combine(folder, "done")));
     }
 
     [Fact]
@@ -80,8 +84,10 @@ public class CommandToolTests
     {
         string clip = Clip();
         List<CommandProgressEventArgs> progress = new List<CommandProgressEventArgs>();
-        CommandResult result = RunAsync(new CommandTool(CommandTool.CommandToolTypeEnum.Raw2dng), "\"" + clip + "\" A001-", progress, Path.ChangeExtension(clip, null) + "-000002.dng", Path.GetDirectoryName(clip));
+        CommandTool raw2dng = new CommandTool(CommandTool.CommandToolTypeEnum.Raw2dng);
+        CommandResult result = RunAsync(raw2dng, "\"" + clip + "\" A001-", progress, Path.ChangeExtension(clip, null) + "-000002.dng", Path.GetDirectoryName(clip));
         Assert.True(result.Success);
+        Assert.False(raw2dng.IsAsyncRunning);
         Assert.Contains(progress, p => p.Current == 2 && p.Total == 3);
     }
 
