@@ -364,6 +364,11 @@ namespace RAWanizer
 
                 try
                 {
+                    // A merged file left by an earlier run is replaced, not appended to.
+                    if (!ProcessConfig.GlobalSettings.MergeDirectRaw)
+                    {
+                        File.Delete(outRaw);
+                    }
                     ConcatenateFiles(outRaw, mergedFiles, totalFileSizeAccumulator);
                     // In direct mode mergedFiles holds only the split parts, so only those are
                     // deleted and the now complete main file stays.
@@ -392,6 +397,7 @@ namespace RAWanizer
                 catch (Exception ex)
                 {
                     ProcessItemStatus(100, 100, ProcessTypeEnum.MergeSplitFiles, true, false, ex.Message);
+                    return ex.Message;
                 }
             }
             ProcessItemStatus(100, 100, ProcessTypeEnum.MergeSplitFiles, true, true, "");
@@ -739,7 +745,7 @@ namespace RAWanizer
                 ct.RunCommand(parameters);
             }
             // The counter advances even for skipped frames, so progress still reaches _total.
-            _current++;
+            Interlocked.Increment(ref _current);
             ProcessItemStatus(_current, _total, ProcessTypeEnum.ConvertDngToTiff, false, true, "");
 
         }
@@ -1093,7 +1099,10 @@ namespace RAWanizer
                             Image img = ImageUtilities.ResizeImageProportional(bmp, 200, 200, false);
 
                             ImageUtilities.SaveJpeg(f.DirectoryName + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(f.Name) + ".jpg", img, 75);
+                            img.Dispose();
                         }
+                        bmp.Dispose();
+                        ms.Dispose();
                     }
                 }
             }

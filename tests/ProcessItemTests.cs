@@ -57,11 +57,20 @@ public class ProcessItemTests
     {
         string clip = Path.Combine(TestClip.NewFolder(), "A001.RAW");
         byte[] joined = TestClip.Make(clip, 3, partSize: 1000);
+        string merged = Path.Combine(Path.GetDirectoryName(clip), "M-A001.RAW");
+        Directory.CreateDirectory(merged);
+        ProcessItem failing = TestClip.Item(clip);
+        string error = null;
+        Assert.False(Assert.Single(TestClip.Run(failing, () => error = failing.MergeSplitFiles())).Success);
+        Assert.NotEmpty(error);
+        Directory.Delete(merged);
+
+        // A merged file of an earlier run is replaced.
+        File.WriteAllText(merged, "old");
         ProcessItem item = TestClip.Item(clip);
         List<ProcessItemStatusEventArgs> reports = TestClip.Run(item, () => item.MergeSplitFiles());
         Assert.Contains(reports, r => !r.IsFinished && r.Current < 100);
         Assert.True(reports.Last().Success);
-        string merged = Path.Combine(Path.GetDirectoryName(clip), "M-A001.RAW");
         Assert.Equal(joined, File.ReadAllBytes(merged));
         Assert.Equal(merged, item.FullName);
         Assert.Equal("M-A001-", item.ProcessConfig.FilePrefix);
