@@ -312,7 +312,10 @@ namespace RAWanizer
 					{
 						// If the stream is not a decodable image, the previous preview stays on
 						// screen.
+						Image previous = pbMain.Image;
 						pbMain.Image = new Bitmap(ms);
+						// The box does not dispose an image it was given, so the replaced preview is released here.
+						if (previous != null) previous.Dispose();
 					}
 					catch
 					{ }
@@ -340,8 +343,8 @@ namespace RAWanizer
 		}
 
 		/// <summary>
-		/// Trackbar Value assignments do not raise Scroll, so only brightness (through
-		/// ValueChanged), the combo box and the checkboxes update _args here.
+		/// Trackbar Value assignments do not raise Scroll, so brightness (through ValueChanged),
+		/// the combo box and the checkboxes update _args here, and the other sliders' keys are removed.
 		/// </summary>
 		private void ResetAll()
 		{
@@ -354,9 +357,16 @@ namespace RAWanizer
 			tbBlack.Value = 0;
 			tbSaturation.Value = 0;
 
-			// Black point and saturation are dropped from _args entirely rather than stored as 0.
+			// The slider arguments are dropped from _args entirely rather than stored as their
+			// defaults, as before the first change.
 			_args.Remove("k");
 			_args.Remove("S");
+			_args.Remove("H");
+			_args.Remove("n");
+			_args.Remove("q");
+			_args.Remove("g");
+			_args.Remove("r");
+			_args.Remove("C");
 
 			cboColorSpace.SelectedIndex = 0;
 			chk16bit.Checked = false;

@@ -134,11 +134,12 @@ public class frmDcrawTests
         {
             form.SetArguments("-b 2.5 -o 3 -w -6 -h");
             Slide(form, "tbGamma", 45);
+            Slide(form, "tbWBRed", 2000);
             Get<Button>(form, "btnReset").PerformClick();
             Assert.Equal(new[] { 10, 22, 0 }, new[] { Get<TrackBar>(form, "tbBrigtness").Value, Get<TrackBar>(form, "tbGamma").Value, Get<ComboBox>(form, "cboColorSpace").SelectedIndex });
             Assert.False(Get<CheckBox>(form, "chkUseCameraWB").Checked || Get<CheckBox>(form, "chk16bit").Checked || Get<CheckBox>(form, "chkHalfSize").Checked);
             Assert.True(Get<TrackBar>(form, "tbWBRed").Enabled && Get<CheckBox>(form, "chkAutoDev").Checked);
-            Assert.StartsWith(" -b 1.0 -o 0 ", Arguments(form));
+            Assert.Equal(" -b 1.0 -o 0 ", Arguments(form));
         }
     }
 
