@@ -1,7 +1,6 @@
 using RAWanizer.Common;
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -299,9 +298,6 @@ namespace RAWanizer
 		{
 			if (_okToDevelop)
 			{
-				var w = new Stopwatch();
-				w.Start();
-
 				// Stops any run still in progress before starting one with the new command.
 				_ctDcraw.CancelTask();
 
@@ -320,7 +316,6 @@ namespace RAWanizer
 					catch
 					{ }
 				}
-				w.Stop();
 			}
 		}
 
@@ -459,7 +454,7 @@ namespace RAWanizer
 
 		private void tbHighlight_Scroll(object sender, EventArgs e)
 		{
-			string amount = ((double)tbHighlight.Value).ToString("0");
+			string amount = tbHighlight.Value.ToString("0");
 			AddOrUpdateArgument("H", amount);
 
 			DoDevelop();
@@ -467,7 +462,7 @@ namespace RAWanizer
 
 		private void tbNoise_Scroll(object sender, EventArgs e)
 		{
-			string amount = ((double)tbNoise.Value).ToString("0");
+			string amount = tbNoise.Value.ToString("0");
 			AddOrUpdateArgument("n", amount);
 
 			DoDevelop();
@@ -475,7 +470,7 @@ namespace RAWanizer
 
 		private void tbQuality_Scroll(object sender, EventArgs e)
 		{
-			string amount = ((double)tbQuality.Value).ToString("0");
+			string amount = tbQuality.Value.ToString("0");
 			AddOrUpdateArgument("q", amount);
 
 			DoDevelop();
@@ -483,7 +478,7 @@ namespace RAWanizer
 
 		private void tbBlack_Scroll(object sender, EventArgs e)
 		{
-			string amount = ((double)tbBlack.Value).ToString("0");
+			string amount = tbBlack.Value.ToString("0");
 			AddOrUpdateArgument("k", amount);
 
 			DoDevelop();
@@ -491,7 +486,7 @@ namespace RAWanizer
 
 		private void tbSaturation_Scroll_1(object sender, EventArgs e)
 		{
-			string amount = ((double)tbSaturation.Value).ToString("0");
+			string amount = tbSaturation.Value.ToString("0");
 			AddOrUpdateArgument("S", amount);
 
 			DoDevelop();
@@ -526,7 +521,7 @@ namespace RAWanizer
 
 		private void cboColorSpace_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			string index = ((int)cboColorSpace.SelectedIndex).ToString("0");
+			string index = cboColorSpace.SelectedIndex.ToString("0");
 
 			AddOrUpdateArgument("o", index);
 
@@ -535,7 +530,6 @@ namespace RAWanizer
 
 		private void cboWBPreset_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			var item = cboWBPreset.Items[cboWBPreset.SelectedIndex];
 			var vals = (int[])((ComboboxItem)cboWBPreset.SelectedItem).Value;
 
 			tbWBRed.Value = vals[0];
