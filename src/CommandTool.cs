@@ -71,7 +71,7 @@ namespace RAWanizer
             double cur = Current;
             double tot = Total;
             short ret = (short)Math.Round((cur / tot) * 100, 0);
-            return (ret > 100) ? (short)100 : (short)ret;
+            return (ret > 100) ? (short)100 : ret;
         }
     }
 

@@ -1132,8 +1132,7 @@ namespace RAWanizer
         {
             // This is the name without path and extension, for example "A001" for A001.RAW. It is
             // used as the filename filter for frames.
-            string ret = Path.GetFileNameWithoutExtension(Name);
-            return ret;
+            return Path.GetFileNameWithoutExtension(Name);
         }
 
         /// <summary>
